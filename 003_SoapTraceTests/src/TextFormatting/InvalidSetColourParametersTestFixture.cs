@@ -1,0 +1,40 @@
+using System;
+using System.Drawing;
+using NUnit.Framework;
+using SoapTrace.Core.Formatters;
+
+namespace SoapTrace.Tests.TextFormatting
+{
+	/// <summary>
+	/// Passes invalid parameters to various set colour parameter combinations.
+	/// </summary>
+	[TestFixture]
+	public class InvalidSetColourParametersTestFixture
+	{
+		private FormattedText FormattedText;
+
+		[SetUp]
+		public void Init()
+		{
+			FormattedText = new FormattedText(Color.Black);
+			FormattedText.Append("Test");
+		}
+		
+		[Test]
+		[ExpectedException(typeof(ArgumentOutOfRangeException), ExpectedMessage = "StartIndex cannot be less than zero.\r\nParameter name: startIndex")]
+		public void InvalidStartIndex()
+		{
+			// A negative start throws; the message must match exactly, including the
+			// parameter-name line.
+			FormattedText.SetColour(Color.Red, -1, 2);
+		}
+		
+		[Test]
+		[ExpectedException(typeof(ArgumentOutOfRangeException), ExpectedMessage = "Length must be greater than zero.\r\nParameter name: length")]
+		public void InvalidLength()
+		{
+			// A zero length is rejected, not treated as a no-op.
+			FormattedText.SetColour(Color.Red, 0, 0);
+		}
+	}
+}
