@@ -8,13 +8,13 @@ namespace WinPcap
 	{
 		Unknown				= -1,
 		Null				= 0,				/* BSD loopback encapsulation */
-		Ethernet			= 1,				/* Ethernet (10Mb) */
+		Ethernet10Mb		= 1,				/* Ethernet (10Mb) */
 		Ethernet3MB			= 2,				/* Experimental Ethernet (3Mb) */
 		AX25				= 3,				/* Amateur Radio AX.25 */
 		ProNet				= 4,				/* Proteon ProNET Token Ring */
 		Chaos				= 5,				/* Chaos */
 		Ieee802				= 6,				/* IEEE 802.5 Token Ring */
-		Arcnet				= 7,				/* ARCNET, with BSD-style header */
+		ArcKnet				= 7,				/* ARCNET, with BSD-style header */
 		Slip				= 8,				/* SLIP */
 		Ppp					= 9,				/* PPP */
 		Fddi				= 10,				/* FDDI */

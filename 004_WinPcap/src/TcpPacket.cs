@@ -17,7 +17,10 @@ namespace WinPcap
 		Ack			= 0x10,
 		Urg			= 0x20,
 		EcnEcho		= 0x40,
-		Cwr			= 0x80,		
+		Cwr			= 0x80,
+		SynAck		= Syn | Ack,
+		RstAck		= Rst | Ack,
+		PshAck		= Psh | Ack,
 	}
 	
 	/// <summary>

@@ -57,7 +57,7 @@ namespace WinPcap.Tests
 			byte[] bytes = TestUtility.GetBytesFromString( packetHex );
 			EthernetPacket packet = new EthernetPacket( bytes );
 
-			Assert.AreEqual( EthernetPacketType.Unknown, packet.PacketType, "Packet should be of an unknown type." );
+			Assert.AreEqual( EthernetPacketType.None, packet.PacketType, "Packet should be of an unknown type." );
 			Assert.AreEqual( "", packet.Destination, "Packet destination should be blank." );
 			Assert.AreEqual( "", packet.Source, "Packet source should be blank." );
 			Assert.IsNull( packet.InnerPacket, "Should not be an inner packet." );

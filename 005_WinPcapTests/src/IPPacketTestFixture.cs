@@ -32,7 +32,7 @@ namespace WinPcap.Tests
 			Assert.AreEqual( 4, packet.Version, "IP version mismatch." );
 			// The first byte 45 gives version 4 and a header length of 5 words times 4 = 20 bytes.
 			Assert.AreEqual( 20, packet.HeaderLength, "IP header length is incorrect." );
-			Assert.AreEqual( Protocol.TCP, packet.Protocol, "Expected TCP protocol." );
+			Assert.AreEqual( Protocol.Tcp, packet.Protocol, "Expected TCP protocol." );
 			Assert.AreEqual( "200.1.1.1", packet.Source.ToString(), "Source IP address mismatch." );
 			Assert.AreEqual( "200.1.1.2", packet.Destination.ToString(), "Source IP address mismatch." );
 			Assert.AreEqual( 128, packet.TimeToLive, "Time to live mismatch." );
@@ -85,7 +85,7 @@ namespace WinPcap.Tests
 
 			Assert.AreEqual( bytes.Length, packet.GetBytes().Length, "IP Packet byte count is incorrect.");
 			Assert.AreEqual( 20, packet.HeaderLength, "IP header length is incorrect." );
-			Assert.AreEqual( Protocol.TCP, packet.Protocol, "Expected TCP protocol." );
+			Assert.AreEqual( Protocol.Tcp, packet.Protocol, "Expected TCP protocol." );
 			Assert.AreEqual( "200.1.1.1", packet.Source.ToString(), "Source IP address mismatch." );
 			Assert.AreEqual( "200.1.1.2", packet.Destination.ToString(), "Source IP address mismatch." );
 			Assert.AreEqual( 128, packet.TimeToLive, "Time to live mismatch." );

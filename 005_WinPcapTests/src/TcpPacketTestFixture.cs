@@ -37,7 +37,7 @@ namespace WinPcap.Tests
 			Assert.AreEqual( 0u, packet.AcknowledgementNumber, "Ack number mismatch." );
 			// The flags byte 02 is SYN only. The data offset of 7 words means 28 header bytes,
 			// including options, which fill the segment, so there is no data.
-			Assert.AreEqual( TcpControlTypes.SYN, (TcpControlTypes)packet.ControlFlag, "Should be a SYN packet." );
+			Assert.AreEqual( TcpControlTypes.Syn, (TcpControlTypes)packet.ControlFlag, "Should be a SYN packet." );
 			Assert.AreEqual( 0, packet.GetDataBytes().Length, "Expected no data inside the TCP packet." );
 
 		}
@@ -61,7 +61,7 @@ namespace WinPcap.Tests
 			Assert.AreEqual( "200.1.1.1:1094", packet.SourceAddress.ToString(), "Source IP address mismatch." );
 			Assert.AreEqual( "200.1.1.2:7002", packet.DestinationAddress.ToString(), "Source IP address mismatch." );
 			// The flags byte 18 sets PSH and ACK.
-			Assert.AreEqual( TcpControlTypes.PSH | TcpControlTypes.ACK, (TcpControlTypes)packet.ControlFlag, "Should be a PSH, ACK packet." );
+			Assert.AreEqual( TcpControlTypes.Psh | TcpControlTypes.Ack, (TcpControlTypes)packet.ControlFlag, "Should be a PSH, ACK packet." );
 			Assert.AreEqual( 5, packet.GetDataBytes().Length, "Expected some data inside the TCP packet." );
 			// The data bytes 48 65 6C 6C 6F decode as UTF-8 to the text checked here.
 			Assert.AreEqual( "Hello", System.Text.Encoding.UTF8.GetString( packet.GetDataBytes() ), "Data contents are incorrect." );
