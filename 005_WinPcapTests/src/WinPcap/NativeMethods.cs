@@ -82,8 +82,8 @@ namespace WinPcap
 			/// </summary>
 			[MarshalAs(UnmanagedType.U2)]
 			public AddressFamily sa_family;
-			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 14)]
-			string sa_data;
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 14)]
+			byte[] sa_data;
 		}
 
 		/// <summary>
