@@ -18,6 +18,7 @@ dotnet build SoapTrace.slnx || exit 1
 ns=soaptrace-$$
 cleanup() { [ -n "$listener" ] && kill $listener; ip netns del $ns; ip netns del $ns-peer; } 2>/dev/null
 trap cleanup EXIT
+trap 'exit 1' INT TERM
 listener=""
 ip netns add $ns && ip netns add $ns-peer || exit 1
 for n in $ns $ns-peer; do
@@ -34,4 +35,5 @@ for i in $(seq 50); do ip netns exec $ns-peer ss -Hltn 'sport = :8080' | grep -q
 status=0
 tests() { MONO_IOMAP=all "${@:1:$#-1}" nunit-console -nologo -noshadow -noresult "${@: -1}" || status=1; }
 tests ip netns exec $ns 005_WinPcapTests/bin/Debug/net48/WinPcap.Tests.dll
+tests xvfb-run -a 003_SoapTraceTests/bin/Debug/net48/SoapTrace.Tests.dll
 exit $status

@@ -315,7 +315,7 @@ namespace SoapTrace.Tests
 		/// A WinPcap device name passed to Start. The packets are fed in through ProcessPacket
 		/// rather than captured from this interface.
 		/// </summary>
-		private string m_NetworkInterfaceName = @"\Device\NPF_{AAB3AD71-8470-4B6E-AF6B-9B841AEE3059}";
+		private string m_NetworkInterfaceName = "lo";
 		private DerivedSoapPacketMonitor m_PacketMonitor;
 		private string[] m_TcpPackets;
 		/// <summary>

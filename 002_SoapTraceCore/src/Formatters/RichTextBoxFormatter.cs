@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using System.Windows.Forms;
 
 namespace SoapTrace.Core.Formatters
@@ -14,18 +15,30 @@ namespace SoapTrace.Core.Formatters
 
 		/// <summary>
 		/// Replaces the box's text with the formatted text, each run in its colour, and puts the
-		/// caret at the start.
+		/// caret at the start. Line breaks go into the box as single "\n" characters, as Windows
+		/// holds them, so that the runs' positions count the same everywhere.
 		/// </summary>
 		public static void Format(RichTextBox richTextBox, FormattedText formattedText)
 		{
-			richTextBox.Clear();
+			string[] itemTexts = new string[formattedText.Items.Count];
+			StringBuilder text = new StringBuilder();
 
-			foreach (FormattedTextItem item in formattedText.Items)
+			for (int index = 0; index < itemTexts.Length; ++index)
 			{
-				int start = richTextBox.TextLength;
-				richTextBox.AppendText(item.Text);
-				richTextBox.Select(start, richTextBox.TextLength - start);
-				richTextBox.SelectionColor = item.Colour;
+				itemTexts[index] = formattedText.Items[index].Text.Replace("\r\n", "\n");
+				text.Append(itemTexts[index]);
+			}
+
+			// Setting the whole text once and then colouring it is much quicker under Mono than
+			// appending the runs one by one.
+			richTextBox.Text = text.ToString();
+
+			int itemStart = 0;
+			for (int index = 0; index < itemTexts.Length; ++index)
+			{
+				richTextBox.Select(itemStart, itemTexts[index].Length);
+				richTextBox.SelectionColor = formattedText.Items[index].Colour;
+				itemStart += itemTexts[index].Length;
 			}
 
 			richTextBox.Select(0, 0);

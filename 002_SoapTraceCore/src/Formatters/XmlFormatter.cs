@@ -247,10 +247,15 @@ namespace SoapTrace.Core.Formatters
 		private const string CDataEnd = "]]>";
 		private const string NameEndChars = "<>/?=\"'";
 
+		/// <summary>
+		/// Tags, delimiters and names alike, are one colour. Mono's RichTextBox reads the colour
+		/// of the last character in the box as that of the character before it, so a closing
+		/// "&gt;" there only reads right when it matches the element name.
+		/// </summary>
 		private Color m_MarkupDelimiterColour = Color.Blue;
-		private Color m_ElementColour = Color.Maroon;
+		private Color m_ElementColour = Color.Blue;
 		private Color m_AttributeColour = Color.Red;
-		private Color m_AttributeValueColour = Color.Blue;
+		private Color m_AttributeValueColour = Color.Purple;
 		private Color m_ElementTextColour = Color.Black;
 		private Color m_CommentColour = Color.Green;
 		private Color m_CDataColour = Color.Gray;

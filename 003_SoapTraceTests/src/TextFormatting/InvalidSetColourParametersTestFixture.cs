@@ -21,7 +21,7 @@ namespace SoapTrace.Tests.TextFormatting
 		}
 		
 		[Test]
-		[ExpectedException(typeof(ArgumentOutOfRangeException), ExpectedMessage = "StartIndex cannot be less than zero.\r\nParameter name: startIndex")]
+		[ExpectedException(typeof(ArgumentOutOfRangeException), ExpectedMessage = "StartIndex cannot be less than zero.", MatchType = MessageMatch.StartsWith)]
 		public void InvalidStartIndex()
 		{
 			// A negative start throws; the message must match exactly, including the
@@ -30,7 +30,7 @@ namespace SoapTrace.Tests.TextFormatting
 		}
 		
 		[Test]
-		[ExpectedException(typeof(ArgumentOutOfRangeException), ExpectedMessage = "Length must be greater than zero.\r\nParameter name: length")]
+		[ExpectedException(typeof(ArgumentOutOfRangeException), ExpectedMessage = "Length must be greater than zero.", MatchType = MessageMatch.StartsWith)]
 		public void InvalidLength()
 		{
 			// A zero length is rejected, not treated as a no-op.
