@@ -802,6 +802,7 @@ namespace SoapTrace
 			//
 			// RequestRichTextBox
 			//
+			RequestRichTextBox.DetectUrls = false;
 			RequestRichTextBox.Dock = System.Windows.Forms.DockStyle.Top;
 			RequestRichTextBox.HideSelection = false;
 			RequestRichTextBox.Name = "RequestRichTextBox";
@@ -815,6 +816,7 @@ namespace SoapTrace
 			//
 			// ResponseRichTextBox
 			//
+			ResponseRichTextBox.DetectUrls = false;
 			ResponseRichTextBox.Dock = System.Windows.Forms.DockStyle.Fill;
 			ResponseRichTextBox.HideSelection = false;
 			ResponseRichTextBox.Name = "ResponseRichTextBox";
