@@ -621,15 +621,14 @@ namespace SoapTrace
 
 		private void DebugLogMenuItemClick(object sender, System.EventArgs e)
 		{
-			using(DebugLogForm form = new DebugLogForm())
-			{
-				lock(m_LogEntries)
-				{
-					form.AddLogEntries(m_LogEntries);
-				}
+			DebugLogForm form = new DebugLogForm();
 
-				form.ShowDialog(this);
+			lock(m_LogEntries)
+			{
+				form.AddLogEntries(m_LogEntries);
 			}
+
+			form.Show(this);
 		}
 
 		private void LoggerLogEntryAdded(object sender, LogEventArgs e)
