@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
-using System.Runtime.Remoting;
 using System.Windows.Forms;
 using SoapTrace.Core;
 using SoapTrace.Core.Communication;
@@ -165,27 +164,28 @@ namespace SoapTrace
 			monitor.SoapResponseMessageReceived += new SoapResponseMessageReceivedEventHandler(SoapResponseMessageReceived);
 		}
 
+		/// <summary>
+		/// Creates each message formatter that the configuration names by its type name.
+		/// </summary>
 		private void CreateMessageFormatters()
 		{
 			foreach(MessageFormatterEntry entry in m_Config.MessageFormatterEntries)
 			{
-				try
-				{
-					ObjectHandle handle = Activator.CreateInstance(entry.AssemblyName, entry.TypeName);
-					IMessageFormatter formatter = handle.Unwrap() as IMessageFormatter;
+				Type formatterType = Type.GetType(entry.FullTypeName);
+				IMessageFormatter formatter = null;
 
-					if(formatter != null)
-					{
-						m_MessageFormatters.Add(formatter);
-					}
-					else
-					{
-						Logger.LogError("Message formatter '" + entry.FullTypeName + "' does not implement the IMessageFormatter interface.");
-					}
-				}
-				catch(FileNotFoundException ex)
+				if(formatterType != null)
 				{
-					Logger.LogError("Could not create '" + entry.FullTypeName + "'.  " + ex.ToString());
+					formatter = Activator.CreateInstance(formatterType) as IMessageFormatter;
+				}
+
+				if(formatter != null)
+				{
+					m_MessageFormatters.Add(formatter);
+				}
+				else
+				{
+					Logger.LogError("Could not create the message formatter '" + entry.FullTypeName + "'.");
 				}
 			}
 		}

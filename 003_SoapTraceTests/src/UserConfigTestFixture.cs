@@ -122,5 +122,31 @@ namespace SoapTrace.Tests
 			// after a single Add.
 			Assert.AreEqual(1, Config.MessageFormatterEntries.Count, "Did not read in message formatters.");
 		}
+
+		/// <summary>
+		/// The settings, the window's layout and the logger's settings come back after a restart.
+		/// </summary>
+		[Test]
+		public void LoadProgramSettings()
+		{
+			Config.UseProxyServer = false;
+			Config.UseWinPcap = true;
+			Config.NetworkInterface = "lo";
+			Config.RemoteServerPort = 8080;
+			Config.MainForm.ClientSize = new System.Drawing.Size(800, 600);
+			Config.MainForm.ViewSoapEnvelope = false;
+			Config.SoapMessageLogger.Enabled = true;
+			Save();
+
+			Config = SoapTraceConfiguration.Load();
+
+			Assert.IsFalse(Config.UseProxyServer);
+			Assert.IsTrue(Config.UseWinPcap);
+			Assert.AreEqual("lo", Config.NetworkInterface);
+			Assert.AreEqual(8080, Config.RemoteServerPort);
+			Assert.AreEqual(new System.Drawing.Size(800, 600), Config.MainForm.ClientSize);
+			Assert.IsFalse(Config.MainForm.ViewSoapEnvelope);
+			Assert.IsTrue(Config.SoapMessageLogger.Enabled);
+		}
 	}
 }

@@ -233,7 +233,7 @@ namespace SoapTrace.Core.Communication
 							if (response.AddByte(buffer[i]))
 							{
 								// An interim "100 Continue" is not the answer to the request.
-								if (!IsContinueResponse(response))
+								if (!response.IsContinue)
 								{
 									response.Source = m_Source;
 									m_ProxyServer.OnSoapResponseMessageReceived(new SoapResponseReceivedEventArgs(m_ClientId, response));
@@ -266,11 +266,6 @@ namespace SoapTrace.Core.Communication
 				m_Server.Close();
 			}
 
-			private static bool IsContinueResponse(SoapResponse response)
-			{
-				string[] parts = response.Header.Split(' ');
-				return parts.Length > 1 && parts[1] == "100";
-			}
 
 			/// <summary>
 			/// Closes both sockets once both directions have finished.

@@ -174,7 +174,7 @@ namespace SoapTrace.Core.Communication
 
 					// A 100 Continue only tells the client to send its body; the real response
 					// follows.
-					if (!IsContinueResponse(response))
+					if (!response.IsContinue)
 					{
 						OnSoapResponseReceived(this, new SoapResponseReceivedEventArgs(GetClientId(client), response));
 					}
@@ -224,11 +224,6 @@ namespace SoapTrace.Core.Communication
 			return Encoding.ASCII.GetString(bytes, index, length) == HttpVersionPrefix;
 		}
 
-		private static bool IsContinueResponse(SoapResponse response)
-		{
-			string[] parts = response.Header.Split(' ');
-			return parts.Length > 1 && parts[1] == "100";
-		}
 
 		private static readonly string HttpVersionPrefix = "HTTP/";
 

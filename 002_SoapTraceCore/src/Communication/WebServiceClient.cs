@@ -157,7 +157,7 @@ namespace SoapTrace.Core.Communication
 						if (response.AddByte(buffer[i]))
 						{
 							// An interim "100 Continue" is not the answer to the request.
-							if (!IsContinueResponse(response))
+							if (!response.IsContinue)
 							{
 								response.Source = source;
 								OnSoapResponseMessageReceived(new SoapResponseReceivedEventArgs(clientId, response));
@@ -187,11 +187,6 @@ namespace SoapTrace.Core.Communication
 			}
 		}
 
-		private static bool IsContinueResponse(SoapResponse response)
-		{
-			string[] parts = response.Header.Split(' ');
-			return parts.Length > 1 && parts[1] == "100";
-		}
 
 		private void OnSoapRequestMessageSent(SoapRequestReceivedEventArgs e)
 		{

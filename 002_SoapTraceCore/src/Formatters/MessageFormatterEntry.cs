@@ -18,47 +18,9 @@ namespace SoapTrace.Core.Formatters
 		public string FullTypeName
 		{
 			get { return m_FullTypeName; }
-			set
-			{
-				// Parses before storing, so TypeName and AssemblyName always match the last
-				// assigned value.
-				ParseFullTypeName(value);
-				m_FullTypeName = value;
-			}
-		}
-
-		[XmlIgnore]
-		public string TypeName
-		{
-			get { return m_TypeName; }
-		}
-
-		[XmlIgnore]
-		public string AssemblyName
-		{
-			get { return m_AssemblyName; }
-		}
-
-		private void ParseFullTypeName(string fullTypeName)
-		{
-			int index = fullTypeName.IndexOf(",");
-
-			// The format is "Type, Assembly". No comma, or a comma as the last character, leaves
-			// both parts empty.
-			if (index < 0 || index >= fullTypeName.Length - 1)
-			{
-				m_TypeName = string.Empty;
-				m_AssemblyName = string.Empty;
-			}
-			else
-			{
-				m_TypeName = fullTypeName.Substring(0, index).Trim();
-				m_AssemblyName = fullTypeName.Substring(index + 1).Trim();
-			}
+			set { m_FullTypeName = value; }
 		}
 
 		private string m_FullTypeName = string.Empty;
-		private string m_TypeName = string.Empty;
-		private string m_AssemblyName = string.Empty;
 	}
 }
