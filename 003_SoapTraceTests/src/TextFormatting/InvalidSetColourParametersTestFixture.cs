@@ -24,8 +24,8 @@ namespace SoapTrace.Tests.TextFormatting
 		[ExpectedException(typeof(ArgumentOutOfRangeException), ExpectedMessage = "StartIndex cannot be less than zero.", MatchType = MessageMatch.StartsWith)]
 		public void InvalidStartIndex()
 		{
-			// A negative start throws; the message must match exactly, including the
-			// parameter-name line.
+			// A negative start throws; the message's first line must match (the parameter-name
+			// line that follows is joined differently on Mono and Windows).
 			FormattedText.SetColour(Color.Red, -1, 2);
 		}
 		
