@@ -43,5 +43,22 @@ namespace SoapTrace.Core.Formatters
 
 			richTextBox.Select(0, 0);
 		}
+
+		/// <summary>
+		/// Makes the box's line breaks single "\n" characters, as Windows holds them, so that
+		/// positions count the same everywhere, and returns its text.
+		/// </summary>
+		internal static string MakeLineBreaksSingle(RichTextBox richTextBox)
+		{
+			string text = richTextBox.Text;
+
+			if (text.IndexOf("\r\n") >= 0)
+			{
+				text = text.Replace("\r\n", "\n");
+				richTextBox.Text = text;
+			}
+
+			return text;
+		}
 	}
 }

@@ -39,13 +39,7 @@ namespace SoapTrace.Core.Formatters
 		/// </summary>
 		public void Format(RichTextBox richTextBox, int startIndex, int length)
 		{
-			string text = richTextBox.Text;
-
-			if (text.IndexOf("\r\n") >= 0)
-			{
-				text = text.Replace("\r\n", "\n");
-				richTextBox.Text = text;
-			}
+			string text = RichTextBoxFormatter.MakeLineBreaksSingle(richTextBox);
 
 			if (startIndex + length > text.Length)
 			{
