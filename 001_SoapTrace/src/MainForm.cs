@@ -413,6 +413,7 @@ namespace SoapTrace
 				m_FindTextForm = new FindTextForm();
 				m_FindTextForm.Owner = this;
 				m_FindTextForm.FindNext += new FindTextForm.FindNextEventHandler(FindTextFormFindNext);
+				m_FindTextForm.FindText = m_FindRichTextBox.SelectedText;
 			}
 
 			m_FindTextForm.Show();
