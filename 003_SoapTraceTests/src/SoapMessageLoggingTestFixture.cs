@@ -55,7 +55,7 @@ namespace SoapTrace.Tests
 			Assert.AreEqual(pair.Request.Header, document.SelectSingleNode("/SoapMessage/Request/Header").InnerText);
 			Assert.AreEqual("<a/>", document.SelectSingleNode("/SoapMessage/Request/Message").InnerText);
 			Assert.AreEqual(pair.Response.Header, document.SelectSingleNode("/SoapMessage/Response/Header").InnerText);
-			Assert.AreEqual("<b/>", document.SelectSingleNode("/SoapMessage/Response/Message").InnerText);
+			Assert.AreEqual("<b><![CDATA[x]]></b>", document.SelectSingleNode("/SoapMessage/Response/Message").InnerText);
 		}
 
 		[Test]
@@ -84,7 +84,7 @@ namespace SoapTrace.Tests
 			request.Source = "10.0.0.1:1234";
 
 			SoapResponse response = new SoapResponse();
-			AddBytes(response, "HTTP/1.1 200 OK\r\nContent-Length: 4\r\n\r\n<b/>");
+			AddBytes(response, "HTTP/1.1 200 OK\r\nContent-Length: 20\r\n\r\n<b><![CDATA[x]]></b>");
 
 			return new SoapRequestAndResponse(request, response);
 		}

@@ -97,16 +97,16 @@ namespace SoapTrace.Core.Diagnostics
 		private static void WriteHeaderElement(XmlTextWriter writer, string header)
 		{
 			writer.WriteStartElement(HeaderElementName);
-			// CDATA keeps the raw text unescaped. A "]]>" inside the header would end the section
-			// early.
-			writer.WriteCData(header);
+			// CDATA keeps the raw text unescaped. A "]]>" inside the text is split across two
+			// sections, since it would end the section early.
+			writer.WriteRaw("<![CDATA[" + header.Replace("]]>", "]]]]><![CDATA[>") + "]]>");
 			writer.WriteEndElement();
 		}
 
 		private static void WriteMessageElement(XmlTextWriter writer, string message)
 		{
 			writer.WriteStartElement(MessageElementName);
-			writer.WriteCData(message);
+			writer.WriteRaw("<![CDATA[" + message.Replace("]]>", "]]]]><![CDATA[>") + "]]>");
 			writer.WriteEndElement();
 		}
 	}
