@@ -97,11 +97,11 @@ namespace SoapTrace.Tests
 		public void NonTcpPacket()
 		{
 			// Source IP=200.1.1.1
-			// Destination IP=200.1.1.3
+			// Destination IP=200.1.1.2
 			// Source Port=1098
 			// Destination Port=80
 			// 2 Bytes=SYN
-			string packetBytes = "0000  00 90 F5 2B 8D 2F 00 40  F4 8C AA 2F 08 00 45 00 \n0010  00 30 45 C0 40 00 80 04  23 02 C8 01 01 01 C8 01 \n0020  01 03 04 4A 00 50 D0 22  05 0A 00 00 00 00 70 02 \n0030  FF FF FC 48 00 00 02 04  05 B4 01 01 04 02 ";
+			string packetBytes = "0000  00 90 F5 2B 8D 2F 00 40  F4 8C AA 2F 08 00 45 00 \n0010  00 30 45 C0 40 00 80 04  23 02 C8 01 01 01 C8 01 \n0020  01 02 04 4A 00 50 D0 22  05 0A 00 00 00 00 70 02 \n0030  FF FF FC 48 00 00 02 04  05 B4 01 01 04 02 ";
 			byte[] bytes = PacketBytes.GetBytesFromString(packetBytes);
 			Packet packet = new Packet(bytes);
 			TcpPacket tcpPacket = PacketFilter.GetTcpPacket(packet);

@@ -23,6 +23,8 @@ namespace SoapTrace.Tests
 		{
 			// SetUp runs before every test, so each test gets a new monitor and a full replay of
 			// the capture.
+			m_SoapRequest = null;
+			m_SoapResponse = null;
 			m_PacketMonitor = new DerivedSoapPacketMonitor();
 			// The address and port must match the server side of the recorded packets, or the
 			// monitor will not treat them as this conversation.

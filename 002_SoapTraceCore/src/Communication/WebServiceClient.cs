@@ -84,7 +84,8 @@ namespace SoapTrace.Core.Communication
 
 				Thread thread = new Thread(new ParameterizedThreadStart(ReadResponses));
 				thread.IsBackground = true;
-				thread.Start(new object[] { m_Socket, m_ClientId, source });
+				// A response comes from the server, so its source is the remote end.
+				thread.Start(new object[] { m_Socket, m_ClientId, m_Socket.RemoteEndPoint.ToString() });
 			}
 		}
 

@@ -78,7 +78,7 @@ namespace SoapTrace.Tests.MessagePlayback
 		[Test]
 		public void ResponseSource()
 		{
-			Assert.AreEqual(MockTcpSocket.LocalEndPoint.ToString(), ResponseReceived.Source, "Unexpected response source.");
+			Assert.AreEqual(MockTcpSocket.RemoteEndPoint.ToString(), ResponseReceived.Source, "Unexpected response source.");
 		}
 
 		/// <summary>
