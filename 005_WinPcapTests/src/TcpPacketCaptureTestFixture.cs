@@ -55,16 +55,49 @@ namespace WinPcap.Tests
 			m_NetworkInterface.PacketFilter = "tcp port " + TestConfig.RemoteServerPort.ToString();
 			m_NetworkInterface.Open();
 
-			Assert.AreEqual( DataLinkLayerType.Ethernet10Mb, m_NetworkInterface.DataLinkLayerType, "Unexpected data link type." );
+			try
+			{
+				Assert.AreEqual( DataLinkLayerType.Ethernet10Mb, m_NetworkInterface.DataLinkLayerType, "Unexpected data link type." );
 
-			// Connect to a remote device.
-			TcpClient client = new TcpClient();
-			client.Connect( TestConfig.RemoteServerIPAddress, TestConfig.RemoteServerPort);
+				// Connect to a remote device.
+				using ( TcpClient client = new TcpClient() )
+				{
+					client.Connect( TestConfig.RemoteServerIPAddress, TestConfig.RemoteServerPort);
 
-			// Wait for a packet to arrive
-			WaitForPacket( 15000 );
+					// Wait for a packet to arrive
+					Assert.IsTrue( WaitForPacket( 15000 ), "No packet captured." );
+				}
+			}
+			finally
+			{
+				m_NetworkInterface.Close();
+			}
 
-			m_NetworkInterface.Close();
+		}
+
+		[Test]
+		public void CloseFromPacketHandler()
+		{
+
+			// The handler closes the interface on the capture thread, then signals.
+			m_PacketArrivedEvent.Reset();
+			m_NetworkInterface.PacketReceived += new PacketReceivedEventHandler(OnPacketReceivedClose);
+			m_NetworkInterface.PacketFilter = "tcp port " + TestConfig.RemoteServerPort.ToString();
+			m_NetworkInterface.Open();
+
+			try
+			{
+				using ( TcpClient client = new TcpClient() )
+				{
+					client.Connect( TestConfig.RemoteServerIPAddress, TestConfig.RemoteServerPort);
+
+					Assert.IsTrue( WaitForPacket( 15000 ), "Close did not return in the packet handler." );
+				}
+			}
+			finally
+			{
+				m_NetworkInterface.Close();
+			}
 
 		}
 
@@ -86,6 +119,14 @@ namespace WinPcap.Tests
 
 			// Called on the capture thread for every packet; only the first signal matters to the
 			// waiting test.
+			m_PacketArrivedEvent.Set();
+
+		}
+
+		void OnPacketReceivedClose( object sender, PacketReceivedEventArgs e )
+		{
+
+			m_NetworkInterface.Close();
 			m_PacketArrivedEvent.Set();
 
 		}

@@ -48,10 +48,8 @@ namespace WinPcap.Tests.Utils
 		{
 			Assert.AreEqual(expectedAddress.Address, actualAddress.Address.ToString(),
 				"IP addresses do not match.");
-			string netmask = actualAddress.NetMask.ToString();
-			// ToString of the end point gives "address:port", so everything from the first colon
-			// on is cut to leave the bare mask text.
-			netmask = netmask.Substring(0, netmask.IndexOf(':'));
+			// The end point's Address gives the bare mask text, without the port.
+			string netmask = actualAddress.NetMask.Address.ToString();
 			Assert.AreEqual(expectedAddress.NetMask, netmask, "Net masks do not match.");
 			Assert.AreEqual(expectedAddress.BroadcastAddress, actualAddress.BroadcastAddress.Address.ToString(),
 				"Broadcast addresses do not match.");

@@ -532,10 +532,16 @@ namespace WinPcap
 		public static void SetPacketFilter(IntPtr networkInterface, string filterString, int optimize, int netmask)
 		{
 			// Compile, set, then free. pcap_freecode must run after pcap_setfilter, since the
-			// filter uses the compiled program. If either step throws, the program is not freed.
+			// filter uses the compiled program. If compiling throws, there is no program to free.
 			bpf_program program = pcap_compile(networkInterface, filterString, optimize, netmask);
-			SetPacketFilter(networkInterface, ref program);
-			pcap_freecode(ref program);
+			try
+			{
+				SetPacketFilter(networkInterface, ref program);
+			}
+			finally
+			{
+				pcap_freecode(ref program);
+			}
 		}
 		#endregion
 		#region Private Methods
