@@ -607,9 +607,15 @@ namespace WinPcap
 			// Compile, install, then free: the compiled program may be freed once pcap_setfilter
 			// has taken it, and freeing it earlier would install freed memory.
 			bpf_program fp	= NativeMethods.pcap_compile(networkInterface, filterString, optimize, netmask);
-			SetPacketFilter(networkInterface, ref fp);
-			// Not reached if SetPacketFilter throws, so the compiled program is then not freed.
-			pcap_freecode(ref fp);
+			try
+			{
+				SetPacketFilter(networkInterface, ref fp);
+			}
+			finally
+			{
+				// Freed also when SetPacketFilter throws.
+				pcap_freecode(ref fp);
+			}
 		}
 
 		private static StringBuilder CreateErrorBuffer()

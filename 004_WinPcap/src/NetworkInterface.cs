@@ -21,7 +21,7 @@ namespace WinPcap
 		private bool				m_IsLoopback			= false;
 		/// <summary>
 		/// Native capture handle; nonzero only between a successful Open and Dispose, which closes
-		/// it exactly once.
+		/// it exactly once. A second Open closes the first handle before it opens another.
 		/// </summary>
 		private IntPtr				m_OpenNetworkInterface	= IntPtr.Zero;
 		private Thread				m_ProcessingThread;
@@ -164,6 +164,12 @@ namespace WinPcap
 			{
 				throw new ObjectDisposedException(this.GetType().FullName);
 			}
+			// A second Open first stops the capture and closes the handle of the first.
+			StopProcessingPackets();
+			if (m_OpenNetworkInterface != IntPtr.Zero)
+			{
+				NativeMethods.pcap_close(m_OpenNetworkInterface);
+			}
 			string source				= NativeMethods.pcap_createsrcstr(NativeMethods.SourceTypes.LocalInterface, m_Name);
 			m_OpenNetworkInterface		= NativeMethods.pcap_open(source);
 			IPEndPoint ipEp				= null;
@@ -285,9 +291,13 @@ namespace WinPcap
 			if (m_ProcessingThread != null)
 			{
 				// Clearing the flag first lets the loop exit; Join then waits up to one read
-				// timeout for the current pcap_next_ex call.
+				// timeout for the current pcap_next_ex call. A PacketReceived handler runs on the
+				// capture thread itself, which then leaves the loop once the handler returns.
 				m_IsRunning					= false;
-				m_ProcessingThread.Join();
+				if (m_ProcessingThread != Thread.CurrentThread)
+				{
+					m_ProcessingThread.Join();
+				}
 				m_ProcessingThread			= null;
 			}
 		}
@@ -334,10 +344,12 @@ namespace WinPcap
 		/// <param name="e">A <see cref="PacketReceivedEventArgs"/> that contains the event data.</param>
 		private void OnPacketReceived(PacketReceivedEventArgs e)
 		{
-            // Handlers run synchronously; a slow handler delays the next read.
-            if (PacketReceived != null)
+            // Handlers run synchronously; a slow handler delays the next read. The copy keeps a
+            // handler removed on another thread from leaving a null to call.
+            PacketReceivedEventHandler handler = PacketReceived;
+            if (handler != null)
             {
-                PacketReceived(this, e);
+                handler(this, e);
             }
 		}
 
