@@ -14,7 +14,7 @@ dotnet build SoapTrace.slnx || exit 1
 
 # The WinPcap tests run in a network namespace of their own: veth0 (198.51.100.1/24, lo down,
 # IPv6 off), paired with veth1 (198.51.100.2) in a second namespace where a TCP listener waits on
-# port 8080. 005_WinPcapTests/App.config describes these surroundings.
+# port 8080. WinPcap.Tests/App.config describes these surroundings.
 ns=soaptrace-$$
 cleanup() { [ -n "$listener" ] && kill $listener; ip netns del $ns; ip netns del $ns-peer; } 2>/dev/null
 trap cleanup EXIT
@@ -34,6 +34,6 @@ for i in $(seq 50); do ip netns exec $ns-peer ss -Hltn 'sport = :8080' | grep -q
 # tests [WRAPPER...] ASSEMBLY: runs one test assembly, through WRAPPER when given.
 status=0
 tests() { MONO_IOMAP=all "${@:1:$#-1}" nunit-console -nologo -noshadow -noresult "${@: -1}" || status=1; }
-tests ip netns exec $ns 005_WinPcapTests/bin/Debug/net48/WinPcap.Tests.dll
-tests xvfb-run -a 003_SoapTraceTests/bin/Debug/net48/SoapTrace.Tests.dll
+tests ip netns exec $ns WinPcap.Tests/bin/Debug/net48/WinPcap.Tests.dll
+tests xvfb-run -a SoapTrace.Tests/bin/Debug/net48/SoapTrace.Tests.dll
 exit $status

@@ -1,7 +1,7 @@
 /*
  * wpcap.c - a stand-in for WinPcap's wpcap.dll on Linux.
  *
- * WinPcap.dll (004_WinPcap) calls wpcap.dll through P/Invoke. On Linux, Mono maps wpcap.dll to
+ * WinPcap.dll calls wpcap.dll through P/Invoke. On Linux, Mono maps wpcap.dll to
  * the library built from this file (see WinPcap.dll.config), which sits on Debian's libpcap:
  * every call it does not define here (pcap_compile, pcap_setfilter, pcap_datalink, ...) resolves
  * from libpcap itself. Defined here are the calls that libpcap lacks or shapes differently:
@@ -18,7 +18,7 @@
  *                                  hands back wpcap.dll's packet header (a timeval of two 32-bit
  *                                  ints), not libpcap's (two longs).
  *
- * Built by 004_WinPcap/WinPcap.csproj: gcc -shared -fPIC -o libwpcap.so wpcap.c -lpcap -ldl -lpthread
+ * Built by WinPcap/WinPcap.csproj: gcc -shared -fPIC -o libwpcap.so wpcap.c -lpcap -ldl -lpthread
  */
 #define _GNU_SOURCE
 /* wpcap.dll's pcap_findalldevs_ex takes other arguments than libpcap's prototype. */
