@@ -92,8 +92,7 @@ namespace WinPcap
 
 		private void GetPacketType(byte[] bytes)
 		{
-			ushort type				= GetUInt16(bytes, PacketTypePosition);
-			m_PacketType			= (EthernetPacketType) type;
+			m_PacketType			= (EthernetPacketType) GetUInt16(bytes, PacketTypePosition);
 		}
 
 		#endregion

@@ -58,8 +58,7 @@ namespace WinPcap
 		public static IPPacket GetIPPacket(Packet packet)
 		{
 			EthernetPacket ethernetPacket	= new EthernetPacket(packet.GetBytes());	
-			IPPacket ipPacket				= ethernetPacket.InnerPacket as IPPacket;
-			return ipPacket;
+			return ethernetPacket.InnerPacket as IPPacket;
 		}
 
 		#region Accessors
@@ -174,7 +173,7 @@ namespace WinPcap
 			byte value				= bytes[HeaderLengthPosition];
 			int headerLength		= GetLowOrderNibble(value);
 			// The low nibble counts 32-bit words; 0x45 gives 5 words, so 20 bytes.
-			m_HeaderLength			= 4 * headerLength;			
+			m_HeaderLength			= BytesIn32Bits * headerLength;			
 		}		
 
 		private void GetProtocol(byte[] bytes)
@@ -191,22 +190,18 @@ namespace WinPcap
 
 		private static IPAddress GetIPAddress(byte[] bytes, int index)
 		{
-			IPAddress ipAddress		= null;
-
 			byte[] ipAddressBytes	= GetBytesFromByteArray(bytes, index, IPAddressLength);
 			string ipAddressString	= GetIPAddressStringFromBytes(ipAddressBytes);
-			ipAddress				= IPAddress.Parse(ipAddressString);	
-					
-			return ipAddress;			
+			return IPAddress.Parse(ipAddressString);
 		}
 
 		private static string GetIPAddressStringFromBytes(byte[] bytes)
 		{
 			StringBuilder addressString	= new StringBuilder();
-			for(int index = 0; index < 4; index++)
+			for(int index = 0; index < IPAddressLength; index++)
 			{
 				addressString.Append(bytes[index].ToString(CultureInfo.InvariantCulture));
-				if(index + 1 < 4) //index is 0 based
+				if(index + 1 < IPAddressLength) //index is 0 based
 				{
 					addressString.Append(".");
 				}

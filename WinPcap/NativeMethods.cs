@@ -202,8 +202,7 @@ namespace WinPcap
 				byte[] bytes		= new byte[4]{ addr0, addr1, addr2, addr3 };
                 long address		= BitConverter.ToInt32(bytes, 0) & 0xffffffffL;
 				// sin_port is in network byte order and is passed without swapping.
-				IPEndPoint ipEp	= new IPEndPoint(address, (int)sin_port);
-				return ipEp;
+				return new IPEndPoint(address, sin_port);
 			}
 		}
 
@@ -239,7 +238,7 @@ namespace WinPcap
 				{
 					networkInterface.Description	= Marshal.PtrToStringAnsi(description);
 				}
-				if ((flags & NativeMethods.NetworkInterfaceFlags.Loopback) == NetworkInterfaceFlags.Loopback)
+				if ((flags & NetworkInterfaceFlags.Loopback) == NetworkInterfaceFlags.Loopback)
 				{
 					networkInterface.IsLoopback		= true;
 				}
@@ -464,7 +463,7 @@ namespace WinPcap
 		public static IntPtr pcap_findalldevs_ex()
 		{
 			// Null host and port ask for local devices only.
-			return NativeMethods.pcap_findalldevs_ex(null, null, System.IntPtr.Zero, IntPtr.Zero);
+			return NativeMethods.pcap_findalldevs_ex(null, null, IntPtr.Zero, IntPtr.Zero);
 		}
 
 		/// <summary>
@@ -564,13 +563,13 @@ namespace WinPcap
 		/// <summary>
 		/// Returns a string containing the error message.
 		/// </summary>
-		/// <param name="nethpcapDevice"></param>
+		/// <param name="networkInterface"></param>
 		/// <param name="defaultError"></param>
 		/// <returns>Returns the error message.</returns>
-		public static string pcap_geterr(IntPtr nethpcapDevice, string defaultError)
+		public static string pcap_geterr(IntPtr networkInterface, string defaultError)
 		{
 			string error	= defaultError;
-			IntPtr msgPtr	= pcap_geterr(nethpcapDevice);
+			IntPtr msgPtr	= pcap_geterr(networkInterface);
 			// A null message pointer keeps defaultError as the result.
 			if (msgPtr != IntPtr.Zero)
 			{
@@ -622,8 +621,7 @@ namespace WinPcap
 		{
 			// One extra slot beyond ErrorBufferSize leaves room for the terminating null written
 			// by the native side.
-			StringBuilder error = new StringBuilder(NativeMethods.ErrorBufferSize + 1);
-			return error;
+			return new StringBuilder(NativeMethods.ErrorBufferSize + 1);
 		}
 	}
 }

@@ -211,7 +211,7 @@ namespace WinPcap
 			{
 				// Copies name, description, addresses and loopback flag from the found entry; the
 				// packet filter set on this instance is kept.
-				this.Clone(device);
+				this.CopyFrom(device);
 				this.Open();
 			}
 			else
@@ -231,7 +231,7 @@ namespace WinPcap
 			NetworkInterfaceCollection devices	= GetAllNetworkInterfaces();
 			foreach (NetworkInterface dev in devices)
 			{
-				// Ordinal, case-sensitive comparison; the first match wins when names repeat.
+				// Case-sensitive comparison; the first match wins when names repeat.
 				if (string.Compare(dev.m_Name, name) == 0)
 				{
 					networkInterface			= dev;
@@ -360,8 +360,7 @@ namespace WinPcap
 		/// <returns></returns>
 		private static int GetIPAddressAsInt32(byte[] bytes)
 		{
-            long ip	= BitConverter.ToInt32(bytes, 0) & 0xffffffffL;
-            return unchecked((int)ip);
+			return BitConverter.ToInt32(bytes, 0);
 		}
 
 		/// <summary>
@@ -371,16 +370,16 @@ namespace WinPcap
 		private Packet GetNextPacket()
 		{
 			Packet packet				= null;
-			IntPtr opdPktHdrPtr			= IntPtr.Zero;
-			IntPtr opdPktDataPtr		= IntPtr.Zero;
-			int retVal					= NativeMethods.pcap_next_ex(m_OpenNetworkInterface, out opdPktHdrPtr, out opdPktDataPtr);
+			IntPtr headerPtr				= IntPtr.Zero;
+			IntPtr dataPtr				= IntPtr.Zero;
+			int retVal					= NativeMethods.pcap_next_ex(m_OpenNetworkInterface, out headerPtr, out dataPtr);
 			// pcap_next_ex returns 1 for a packet, 0 for a timeout, -1 for an error and -2 at the
 			// end of a file.
 			if (retVal == 1)
 			{
-				if (opdPktHdrPtr != IntPtr.Zero)
+				if (headerPtr != IntPtr.Zero)
 				{
-					packet				= CreatePacket(opdPktHdrPtr, opdPktDataPtr);
+					packet				= CreatePacket(headerPtr, dataPtr);
 				}
 			}
 			else if (retVal == 0) //0 returned when a timeout occurs, but that's normal so just return null
@@ -417,15 +416,14 @@ namespace WinPcap
 				Marshal.Copy(dataPtr, bytes, 0, length);
 			}
 
-			Packet packet					= new Packet(bytes);
-			return packet;
+			return new Packet(bytes);
 		}
 
 		/// <summary>
 		/// Copies the specified values to this instance.
 		/// </summary>
 		/// <param name="networkInterface"></param>
-		private void Clone(NetworkInterface networkInterface)
+		private void CopyFrom(NetworkInterface networkInterface)
 		{
 			this.m_Name							= networkInterface.m_Name;
 			this.m_Description					= networkInterface.m_Description;

@@ -3,7 +3,7 @@ using System.Net;
 namespace WinPcap
 {
 	/// <summary>
-	/// Summary description for NetworkAddress.
+	/// Summary description for NetworkInterfaceAddress.
 	/// </summary>
 	public sealed class NetworkInterfaceAddress
 	{

@@ -132,9 +132,7 @@ namespace WinPcap
 		[CLSCompliant(false)]
 		protected static UInt16 GetUInt16(byte[] bytes, int index)
 		{
-			int value			= SumBytesAsDecimal(bytes, index, Marshal.SizeOf(typeof(UInt16)));
-			ushort shortVal		= (ushort)value;
-			return shortVal;
+			return (ushort)SumBytesAsDecimal(bytes, index, Marshal.SizeOf(typeof(UInt16)));
 		}
 
 		[CLSCompliant(false)]
@@ -142,8 +140,7 @@ namespace WinPcap
 		{
 			// Values above int.MaxValue overflow the int sum before the cast, but the unchecked
 			// cast restores the original bits.
-			uint uintVal		= (uint)SumBytesAsDecimal(bytes, index, Marshal.SizeOf(typeof(UInt32)));
-			return uintVal;
+			return (uint)SumBytesAsDecimal(bytes, index, Marshal.SizeOf(typeof(UInt32)));
 		}
 
 		protected static int GetHighOrderNibble(byte value)

@@ -171,7 +171,7 @@ namespace WinPcap
 		{				
 			int dataOffset			= GetHighOrderNibble(bytes[DataOffsetPosition]);
 			// The data offset counts 32-bit words; an offset of 5 skips 20 bytes of header.
-			int dataBlockOffset		= dataOffset * 4;
+			int dataBlockOffset		= dataOffset * BytesIn32Bits;
 
 			// An offset at or past the buffer end yields an empty payload, never null.
 			if(dataBlockOffset < bytes.Length)
@@ -204,7 +204,7 @@ namespace WinPcap
 
 		private void GetDestinationIPAddress(byte[] bytes)
 		{
-			m_DestinationPort		= GetUInt16(bytes, 2);
+			m_DestinationPort		= GetUInt16(bytes, DestinationPortPosition);
 
 			if(m_IPPacket != null)
 			{

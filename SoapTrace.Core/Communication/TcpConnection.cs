@@ -460,6 +460,6 @@ namespace SoapTrace.Core.Communication
 		/// <summary>
 		/// Caching window of 65535 bytes ahead of the expected sequence number.
 		/// </summary>
-		private uint m_CachedSequenceNumberRange = (uint)ushort.MaxValue;
+		private uint m_CachedSequenceNumberRange = ushort.MaxValue;
 	}
 }
