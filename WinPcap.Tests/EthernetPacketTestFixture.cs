@@ -40,8 +40,8 @@ namespace WinPcap.Tests
 
 			byte[] ipPacketBytes = packet.InnerPacket.GetBytes();
 			// The IP packet is everything after the 14-byte Ethernet header.
-			Assert.AreEqual( bytes.Length - 14,  ipPacketBytes.Length, "IP byte count is incorrect." );
-			TestUtility.CompareBytes( bytes, 14, ipPacketBytes, 0, bytes.Length - 14 );
+			Assert.AreEqual( bytes.Length - EthernetPacket.HeaderLength,  ipPacketBytes.Length, "IP byte count is incorrect." );
+			TestUtility.CompareBytes( bytes, EthernetPacket.HeaderLength, ipPacketBytes, 0, bytes.Length - EthernetPacket.HeaderLength );
 
 		}
 

@@ -44,7 +44,7 @@ namespace WinPcap.Tests
 
 				// If the machine reports fewer interfaces than the configuration lists, indexing
 				// m_NetworkInterfaces throws.
-				TestUtility.CompareNetworkInterfaceInfo( TestConfig.NetworkInterfaces[ i ], m_NetworkInterfaces[ i ] ); ;
+				TestUtility.CompareNetworkInterfaceInfo( TestConfig.NetworkInterfaces[ i ], m_NetworkInterfaces[ i ] );
 
 			}
 

@@ -71,16 +71,15 @@ namespace WinPcap.Tests.Utils
 		public static byte[] GetBytesFromString(string data)
 		{
 			ByteArray byteArray = new ByteArray();
-			string[] bytes = data.Split(' ', '\n');
-			foreach (string byte_ in bytes)
+			string[] tokens = data.Split(' ', '\n');
+			foreach (string token in tokens)
 			{
-				string s = byte_.Trim();
+				string s = token.Trim();
 				// Only tokens of exactly two characters count as bytes; a token of any other
 				// length is dropped without error.
 				if (s.Length == 2)
 				{
-					byte b = System.Convert.ToByte(s, 16);
-					byteArray.Add(b);
+					byteArray.Add(System.Convert.ToByte(s, 16));
 				}
 			}
 			return byteArray.GetBytes();

@@ -63,11 +63,10 @@ namespace WinPcap
 					addr0, addr1, addr2, addr3
 				};
 
-				long ipAddress = BitConverter.ToInt32(ipAddressBytes, 0)  &  0x0FFFFFFFFL;
+				long ipAddress = BitConverter.ToInt32(ipAddressBytes, 0)  &  0xFFFFFFFFL;
 				// sin_port is passed on as stored, with no byte swap. A short above 32767 is
 				// negative and would make IPEndPoint throw.
-				IPEndPoint result = new IPEndPoint(ipAddress, sin_port);
-				return result;
+				return new IPEndPoint(ipAddress, sin_port);
 			}
 		}
 
@@ -553,8 +552,7 @@ namespace WinPcap
 		{
 			// One extra character beyond ErrorBufferSize leaves room for the terminating null
 			// written by the native code.
-			StringBuilder sbError = new StringBuilder(ErrorBufferSize + 1);
-			return sbError;
+			return new StringBuilder(ErrorBufferSize + 1);
 		}
 		#endregion
 	}
