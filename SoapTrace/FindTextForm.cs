@@ -80,8 +80,7 @@ namespace SoapTrace
 			{
 				// The search text and case option are read from the controls at the moment of the
 				// click.
-				FindNextEventArgs  findNextEventArgs = new FindNextEventArgs(this.TextToFindTextBox.Text,this.MatchCaseCheckBox.Checked);
-				this.FindNextEvent(this,findNextEventArgs);
+				this.FindNextEvent(this,new FindNextEventArgs(this.TextToFindTextBox.Text,this.MatchCaseCheckBox.Checked));
 			}
 		}
 		#endregion
@@ -93,7 +92,7 @@ namespace SoapTrace
 			this.Close();
 		}
 
-		private void TextToFindFindTextChanged(object sender, System.EventArgs e)
+		private void TextToFindTextBoxTextChanged(object sender, System.EventArgs e)
 		{
 			// Find Next is enabled only while there is text to search for.
 			if(this.TextToFindTextBox.Text.Length == 0)
@@ -179,7 +178,7 @@ namespace SoapTrace
 			this.TextToFindTextBox.Name = "TextToFindTextBox";
 			this.TextToFindTextBox.Size = new System.Drawing.Size(192, 20);
 			this.TextToFindTextBox.TabIndex = 1;
-			this.TextToFindTextBox.TextChanged += new System.EventHandler(this.TextToFindFindTextChanged);
+			this.TextToFindTextBox.TextChanged += new System.EventHandler(this.TextToFindTextBoxTextChanged);
 			// 
 			// FindWhatLabel
 			// 

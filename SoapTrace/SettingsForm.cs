@@ -484,7 +484,7 @@ namespace SoapTrace
 			// 
 			// OKFormButton
 			// 
-			OKFormButton.Anchor = ((System.Windows.Forms.AnchorStyles) ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			OKFormButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			OKFormButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			OKFormButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			OKFormButton.Location = new System.Drawing.Point(344, 272);
@@ -509,8 +509,7 @@ namespace SoapTrace
 			// 
 			// PacketCaptureSettingsGroupBox
 			// 
-			PacketCaptureSettingsGroupBox.Anchor = ((System.Windows.Forms.AnchorStyles) (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
+			PacketCaptureSettingsGroupBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			PacketCaptureSettingsGroupBox.Controls.Add(UseRawSocketsRadioButton);
 			PacketCaptureSettingsGroupBox.Controls.Add(NetworkInterfaceComboBox);
 			PacketCaptureSettingsGroupBox.Controls.Add(NetworkInterfaceLabel);
@@ -525,7 +524,7 @@ namespace SoapTrace
 			// 
 			// CancelFormButton
 			// 
-			CancelFormButton.Anchor = ((System.Windows.Forms.AnchorStyles) ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			CancelFormButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			CancelFormButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			CancelFormButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			CancelFormButton.Location = new System.Drawing.Point(408, 272);
@@ -537,8 +536,7 @@ namespace SoapTrace
 			// 
 			// NetworkInterfaceComboBox
 			// 
-			NetworkInterfaceComboBox.Anchor = ((System.Windows.Forms.AnchorStyles) (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
+			NetworkInterfaceComboBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			NetworkInterfaceComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			NetworkInterfaceComboBox.Enabled = false;
 			NetworkInterfaceComboBox.Location = new System.Drawing.Point(120, 50);
@@ -548,8 +546,7 @@ namespace SoapTrace
 			// 
 			// RemoteServerPortTextBox
 			// 
-			RemoteServerPortTextBox.Anchor = ((System.Windows.Forms.AnchorStyles) (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
+			RemoteServerPortTextBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			RemoteServerPortTextBox.Location = new System.Drawing.Point(120, 48);
 			RemoteServerPortTextBox.Name = "RemoteServerPortTextBox";
 			RemoteServerPortTextBox.Size = new System.Drawing.Size(328, 21);
@@ -559,8 +556,7 @@ namespace SoapTrace
 			// 
 			// ListeningPortTextBox
 			// 
-			ListeningPortTextBox.Anchor = ((System.Windows.Forms.AnchorStyles) (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
+			ListeningPortTextBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			ListeningPortTextBox.Location = new System.Drawing.Point(120, 48);
 			ListeningPortTextBox.Name = "ListeningPortTextBox";
 			ListeningPortTextBox.Size = new System.Drawing.Size(328, 21);
@@ -570,8 +566,7 @@ namespace SoapTrace
 			// 
 			// RemoteServerTextBox
 			// 
-			RemoteServerTextBox.Anchor = ((System.Windows.Forms.AnchorStyles) (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
+			RemoteServerTextBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			RemoteServerTextBox.Location = new System.Drawing.Point(120, 26);
 			RemoteServerTextBox.Name = "RemoteServerTextBox";
 			RemoteServerTextBox.Size = new System.Drawing.Size(328, 21);
@@ -597,8 +592,7 @@ namespace SoapTrace
 			// 
 			// ProxyServerSettingsGroupBox
 			// 
-			ProxyServerSettingsGroupBox.Anchor = ((System.Windows.Forms.AnchorStyles) (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
+			ProxyServerSettingsGroupBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			ProxyServerSettingsGroupBox.Controls.Add(UseProxyServerRadioButton);
 			ProxyServerSettingsGroupBox.Controls.Add(ListeningPortTextBox);
 			ProxyServerSettingsGroupBox.Controls.Add(ProxyPortLabel);
@@ -612,8 +606,7 @@ namespace SoapTrace
 			// 
 			// RemoteServerSettingsGroupBox
 			// 
-			RemoteServerSettingsGroupBox.Anchor = ((System.Windows.Forms.AnchorStyles) (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
+			RemoteServerSettingsGroupBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			RemoteServerSettingsGroupBox.Controls.Add(RemoteServerPortTextBox);
 			RemoteServerSettingsGroupBox.Controls.Add(RemoteServerPortLabel);
 			RemoteServerSettingsGroupBox.Controls.Add(RemoteServerTextBox);
