@@ -10,8 +10,7 @@ namespace SoapTrace.Tests
 		string GetRequestXml()
 		{
 			// The complexType element carries a name attribute as well as a child Value element.
-			string xml =
-@"<?xml version=""1.0"" encoding=""utf-8""?>
+			return @"<?xml version=""1.0"" encoding=""utf-8""?>
 <soap:Envelope xmlns:soap=""http://schemas.xmlsoap.org/soap/envelope/"" xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">
 	<soap:Body>
 		<Send xmlns=""http://tracer.example/webservices"">
@@ -21,8 +20,6 @@ namespace SoapTrace.Tests
 		</Send>
 	</soap:Body>
 </soap:Envelope>";
-			
-			return xml;
 		}
 	}
 }

@@ -11,8 +11,7 @@ namespace SoapTrace.Tests
 		{
 			// The name and value hold apostrophes, which are allowed as is inside double-quoted
 			// attributes and element text.
-			string xml =
-@"<?xml version=""1.0"" encoding=""utf-8""?>
+			return @"<?xml version=""1.0"" encoding=""utf-8""?>
 <soap:Envelope xmlns:soap=""http://schemas.xmlsoap.org/soap/envelope/"" xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">
 	<soap:Body>
 		<ReceiveResponse xmlns=""http://tracer.example/webservices"">
@@ -22,8 +21,6 @@ namespace SoapTrace.Tests
 		</ReceiveResponse>
 	</soap:Body>
 </soap:Envelope>";
-			
-			return xml;
 		}		
 	}
 }

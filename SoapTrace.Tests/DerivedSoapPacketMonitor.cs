@@ -19,8 +19,7 @@ namespace SoapTrace.Tests
 		/// </summary>
 		public void ProcessPacket(byte[] bytes)
 		{
-			EthernetPacket ethernetPacket = new EthernetPacket(bytes);
-			base.ProcessPacket(ethernetPacket);
+			base.ProcessPacket(new EthernetPacket(bytes));
 		}
 	}
 }

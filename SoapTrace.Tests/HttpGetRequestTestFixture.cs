@@ -31,8 +31,7 @@ Connection: keep-alive
 			// Bytes are fed one at a time to copy how captured traffic arrives.
 			byte[] httpRequestBytes = Encoding.UTF8.GetBytes(m_HttpRequest);
 			for(int i = 0; i < httpRequestBytes.Length; ++i) {
-				byte messageByte = httpRequestBytes[i];
-				bool isEndOfMessage = m_Request.AddByte(messageByte);
+				bool isEndOfMessage = m_Request.AddByte(httpRequestBytes[i]);
 				// AddByte must report the end only on the final byte, the blank line ending the
 				// headers, since a GET has no body.
 				if(httpRequestBytes.Length == i + 1) {

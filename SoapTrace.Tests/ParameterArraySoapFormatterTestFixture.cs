@@ -115,9 +115,8 @@ string:
 			IMessageFormatter messageFormatter = m_Formatter;
 			FormattedText formattedText =
 				messageFormatter.FormatRequest(string.Empty, m_Uri, m_WebServiceName, m_WebServiceMethod, m_MockMessage);
-			string xml = formattedText.Text;
 
-			Assert.AreEqual(m_ExpectedFormattedRequestXml, xml);
+			Assert.AreEqual(m_ExpectedFormattedRequestXml, formattedText.Text);
 		}
 		
 		private void SetSoapRequestMessage()

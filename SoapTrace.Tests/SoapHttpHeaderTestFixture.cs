@@ -15,14 +15,14 @@ namespace SoapTrace.Tests
 		{
 			byte[] bytes = this.GetBytes("POST /abc.asmx HTTP/1.1\r\n");
 			Assert.IsTrue(SoapHeader.IsHttpStartLine(bytes), "Should be a valid http header.");
-		} // End Function ValidStartLine1
+		}
 		
 		[Test]
 		public void ValidStartLine2()
 		{
 			byte[] bytes = this.GetBytes("POST /foo.asmx HTTP/1.0\r\n");
 			Assert.IsTrue(SoapHeader.IsHttpStartLine(bytes), "Should be a valid http header.");
-		} // End Function ValidStartLine2
+		}
 
 		[Test]
 		public void InvalidStartLine1()
@@ -30,7 +30,7 @@ namespace SoapTrace.Tests
 			// A version alone, with no method or path, must be rejected.
 			byte[] bytes = this.GetBytes("HTTP/1.0\r\n");
 			Assert.IsFalse(SoapHeader.IsHttpStartLine(bytes), "Should not be a valid http header.");
-		} // End Function InvalidStartLine1
+		}
 		
 		[Test]
 		public void InvalidStartLine2()
@@ -38,7 +38,7 @@ namespace SoapTrace.Tests
 			// Two tokens before the line end are not enough for method, path and version.
 			byte[] bytes = this.GetBytes("a HTTP/1.0\r\n");
 			Assert.IsFalse(SoapHeader.IsHttpStartLine(bytes), "Should not be a valid http header.");
-		} // End Function InvalidStartLine2
+		}
 		
 		[Test]
 		public void InvalidStartLine3()
@@ -46,7 +46,7 @@ namespace SoapTrace.Tests
 			// A malformed version text must be rejected even when method and path look right.
 			byte[] bytes = this.GetBytes("GET /a.asmx HTTP//.0\r\n");
 			Assert.IsFalse(SoapHeader.IsHttpStartLine(bytes), "Should not be a valid http header.");
-		} // End Function InvalidStartLine3
+		}
 		
 		[Test]
 		public void InvalidStartLine4()
@@ -55,7 +55,7 @@ namespace SoapTrace.Tests
 			// not match.
 			byte[] bytes = this.GetBytes("GET b c d e HTTP/1.0\r\n");
 			Assert.IsFalse(SoapHeader.IsHttpStartLine(bytes), "Should not be a valid http header.");
-		} // End Function InvalidStartLine4
+		}
 		
 		[Test]
 		public void EmptyString()
@@ -63,19 +63,19 @@ namespace SoapTrace.Tests
 			// Empty input must give false rather than throw.
 			byte[] bytes = this.GetBytes(string.Empty);
 			Assert.IsFalse(SoapHeader.IsHttpStartLine(bytes), "Should not be a http header.");
-		} // End Function EmptyString
+		}
 		
 		[Test]
 		public void XmlString()
 		{
 			byte[] bytes = this.GetBytes("<xml></xml>");
 			Assert.IsFalse(SoapHeader.IsHttpStartLine(bytes), "Should not be a http header.");
-		} // End Function XmlString
+		}
 
 		private byte[] GetBytes(string text)
 		{
 			return Encoding.UTF8.GetBytes(text);
-		} // End Function GetBytes
-	} // End Class SoapHttpHeaderTestFixture
+		}
+	}
 
-} // End Namespace SoapTrace.Tests
+}

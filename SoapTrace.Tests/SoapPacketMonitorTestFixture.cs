@@ -98,8 +98,8 @@ namespace SoapTrace.Tests
 		{
 
 			// The nine entries form one TCP conversation in capture order. Each string is a hex
-			// dump whose first column is an offset and is presumably skipped by
-			// PacketBytes.GetBytesFromString. Adding or removing an entry shifts the indexes set
+			// dump whose first column is an offset, which PacketBytes.GetBytesFromString
+			// skips. Adding or removing an entry shifts the indexes set
 			// below.
 			m_TcpPackets = new string[9];
 

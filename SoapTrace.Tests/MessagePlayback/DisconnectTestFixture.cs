@@ -16,8 +16,6 @@ namespace SoapTrace.Tests.MessagePlayback
 		[Test]
 		public void ConnectedState()
 		{
-			// The result is discarded.
-			new SoapRequest();
 			this.Connect("200.1.1.1", 80);
 			Assert.IsTrue(this.IsConnected, "Should be connected.");
 		}
@@ -25,7 +23,6 @@ namespace SoapTrace.Tests.MessagePlayback
 		[Test]
 		public void DisconnectedState()
 		{
-			new SoapRequest();
 			this.Connect("200.1.1.1", 80);
 			this.Shutdown();
 			Assert.IsFalse(this.IsConnected, "Should be disconnected.");
@@ -34,7 +31,6 @@ namespace SoapTrace.Tests.MessagePlayback
 		[Test]
 		public void DisconnectedDuringProcessing()
 		{
-			new SoapRequest();
 			this.Connect("200.1.1.1", 80);
 			// The mock socket has no read bytes, so Receive returns 0 and the client is expected
 			// to treat that as a closed connection.
@@ -55,16 +51,13 @@ namespace SoapTrace.Tests.MessagePlayback
 		/// </summary>
 		protected override ISocket CreateSocket(AddressFamily addressFamily, SocketType socketType, ProtocolType protocolType)
 		{
-			MockTcpSocket mockSocket = new MockTcpSocket();
-			return mockSocket;
+			return new MockTcpSocket();
 		}
 
 		protected override System.Net.IPHostEntry ResolveAddress(string address)
 		{
 			IPHostEntry hostEntry = new IPHostEntry();
-			IPAddress ipAddress = IPAddress.Parse("200.1.1.1");
-			IPAddress[] ipAddressList = {ipAddress};
-			hostEntry.AddressList = ipAddressList;
+			hostEntry.AddressList = new IPAddress[] {IPAddress.Parse("200.1.1.1")};
 			return hostEntry;
 		}
 	}

@@ -28,8 +28,6 @@ namespace SoapTrace.Tests.MessagePlayback
 		[TestFixtureSetUp]
 		public void Init()
 		{
-			// Its return value is not used.
-			CreateSoapResponse(GetResponseMessage());
 			SoapRequest request = CreateSoapRequest(GetRequestMessage());
 			// The handlers are attached before Connect and Send so that no event is missed.
 			this.SoapRequestMessageSent += new SoapRequestMessageReceivedEventHandler(OnSoapRequestSent);
@@ -98,9 +96,7 @@ namespace SoapTrace.Tests.MessagePlayback
 		protected override IPHostEntry ResolveAddress(string address)
 		{
 			IPHostEntry hostEntry = new IPHostEntry();
-			IPAddress ipAddress = IPAddress.Parse("200.1.1.1");
-			IPAddress[] ipAddressList = {ipAddress};
-			hostEntry.AddressList = ipAddressList;
+			hostEntry.AddressList = new IPAddress[] {IPAddress.Parse("200.1.1.1")};
 			return hostEntry;
 		}
 
@@ -121,13 +117,6 @@ namespace SoapTrace.Tests.MessagePlayback
 			SoapRequest request = new SoapRequest();
 			AddMessage(request, message);
 			return request;
-		}
-
-		private SoapResponse CreateSoapResponse(string message)
-		{
-			SoapResponse response = new SoapResponse();
-			AddMessage(response, message);
-			return response;
 		}
 
 		/// <summary>

@@ -6,8 +6,8 @@ namespace SoapTrace.Tests.RichTextBoxHttpHeader
     public class FieldFormatTestFixture : RichTextBoxHttpHeaderTestFixtureBase
     {
         /// <summary>
-        /// The request line takes 40 characters including "\r\n", so the "User-Agent" line starts
-        /// at 40.
+        /// The request line takes 38 characters and the box holds its "\r\n" as one, so the
+        /// "User-Agent" line starts at 39.
         /// </summary>
         private string Text = 
             "POST /webservices/latest.asmx HTTP/1.1\r\n" + 
@@ -24,8 +24,6 @@ namespace SoapTrace.Tests.RichTextBoxHttpHeader
         [Test]
         public void FirstFieldNameColour()
         {
-            // Index 39 points at the "\n" of the request line, not at "U", yet the check passes;
-            // the box counts "\r\n" as one character.
             Assert.AreEqual(Formatter.FieldNameColour, GetTextColour("User-Agent", 39), "First field name text colour is wrong.");
         }
 

@@ -15,7 +15,7 @@ namespace SoapTrace.Tests.RichTextBoxHttpHeader
 
         private RichTextBoxHttpHeaderFormatter m_Formatter;
 
-        public RichTextBox RichTextBoxTestFixture
+        public RichTextBox RichTextBox
         {
             get
             {

@@ -14,7 +14,7 @@ namespace SoapTrace.Tests.RichTextBoxXml
 		private RichTextBox m_RichTextBox;
 		private RichTextBoxXmlFormatter m_Formatter;
 		
-		public RichTextBox RichTextBoxTestFixture
+		public RichTextBox RichTextBox
 		{
 			get { return m_RichTextBox; }
 		}

@@ -21,13 +21,13 @@ namespace SoapTrace.Tests.RichTextBoxXml
 		[Test]
 		public void CurrentTextSelection()
 		{
-			Assert.AreEqual(Text.Length, RichTextBoxTestFixture.SelectionStart, "Text selection is wrong.");
+			Assert.AreEqual(Text.Length, RichTextBox.SelectionStart, "Text selection is wrong.");
 		}
 
 		[Test]
 		public void CurrentTextSelectionLength()
 		{
-			Assert.AreEqual(0, RichTextBoxTestFixture.SelectionLength, "Text selection length is wrong.");
+			Assert.AreEqual(0, RichTextBox.SelectionLength, "Text selection length is wrong.");
 		}		
 		
 		[Test]
@@ -89,8 +89,8 @@ namespace SoapTrace.Tests.RichTextBoxXml
 		[Test]
 		public void EndElementColour()
 		{
-			// "\r\n" takes two characters, so the closing "Foo" starts at 8: "<Foo>" is 0–4, the
-			// line break is 5–6, and "</" is 7–8... with "Foo" at 8.
+			// The box holds "\r\n" as one character, so the closing "Foo" starts at 8: "<Foo>" is
+			// 0–4, the line break is 5, and "</" is 6–7.
 			Assert.AreEqual(Formatter.ElementColour, GetTextColour("Foo", 8), "End element colour is wrong.");
 		}
 	}
@@ -213,13 +213,13 @@ namespace SoapTrace.Tests.RichTextBoxXml
 		[Test]
 		public void CurrentTextSelection()
 		{
-			Assert.AreEqual(Text.Length, RichTextBoxTestFixture.SelectionStart, "Text selection is wrong.");
+			Assert.AreEqual(Text.Length, RichTextBox.SelectionStart, "Text selection is wrong.");
 		}
 
 		[Test]
 		public void CurrentTextSelectionLength()
 		{
-			Assert.AreEqual(0, RichTextBoxTestFixture.SelectionLength, "Text selection length is wrong.");
+			Assert.AreEqual(0, RichTextBox.SelectionLength, "Text selection length is wrong.");
 		}		
 	}
 }

@@ -157,7 +157,7 @@ Content-Length: 422
 		private byte[] GetBytes(string text)
 		{
 			return Encoding.UTF8.GetBytes(text);
-		} // End Function GetBytes
-	} // End Class MidStreamTestFixture
+		}
+	}
 
-} // End Namespace SoapTrace.Tests.SoapPacketMonitoring
+}

@@ -7,7 +7,6 @@ namespace SoapTrace.Tests.Utils
 {
 	public class MockTcpSocket : ISocket
 	{
-		// Fields
 		private ByteArray m_ReadBytes = new ByteArray();
 		private IPEndPoint m_RemoteEndPoint = new IPEndPoint(IPAddress.Parse("200.1.1.1"), 80);
 		private IPEndPoint m_LocalEndPoint = new IPEndPoint(IPAddress.Parse("127.0.0.1"), 7000);

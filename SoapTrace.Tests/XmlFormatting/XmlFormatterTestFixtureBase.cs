@@ -10,7 +10,7 @@ namespace SoapTrace.Tests.XmlFormatting
 
 		private XmlFormatter m_Formatter;
 		
-		public FormattedText FormattedTextTestFixture {
+		public FormattedText FormattedText {
 			get { return m_FormattedText; }
 		}
 		
