@@ -370,7 +370,7 @@ namespace WinPcap
 		private Packet GetNextPacket()
 		{
 			Packet packet				= null;
-			IntPtr headerPtr				= IntPtr.Zero;
+			IntPtr headerPtr			= IntPtr.Zero;
 			IntPtr dataPtr				= IntPtr.Zero;
 			int retVal					= NativeMethods.pcap_next_ex(m_OpenNetworkInterface, out headerPtr, out dataPtr);
 			// pcap_next_ex returns 1 for a packet, 0 for a timeout, -1 for an error and -2 at the
